@@ -2,7 +2,6 @@
 // not that server: it only hosts the project's contract so that the library can run.
 using System;
 using System.ServiceModel;
-using System.ServiceModel.Description;
 using System.Threading;
 using KNmAntceBD.ServiceReference;
 
