@@ -639,13 +639,15 @@ namespace KNmAntceBD
 
         /// <summary>
         /// The endpoint values are stored before the channel is built, so InicializaServer can
-        /// rebuild the channel with the same values. Each call replaces com with a channel that has
-        /// a new session.
+        /// rebuild the channel with the same values. Each call aborts the previous channel and
+        /// replaces com with a channel that has a new session.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            if (com != null)
+                ((IClientChannel)com).Abort();
             com = new ServiceWrapper<IKNmAntceWCF>(valueA, valueB).Channel;
 
         }

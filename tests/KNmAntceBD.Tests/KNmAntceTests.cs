@@ -1,5 +1,6 @@
 using System;
 using System.Net;
+using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
@@ -181,8 +182,11 @@ namespace KNmAntceBD.Tests
         public void Dispose_ClosesTheChannelAndIgnoresANeverConnectedInstance()
         {
             new KNmAntce().Dispose();
+            backEnd.Set_Appserver("localhost", port.ToString());
             backEnd.Dispose();
             Assert.Throws<COMException>(() => backEnd.BuscarFechaServidor());
+            Assert.DoesNotContain(IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpConnections(),
+                c => c.RemoteEndPoint.Port == port && c.State == TcpState.Established);
         }
     }
 }
