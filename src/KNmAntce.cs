@@ -15,7 +15,7 @@ namespace KNmAntceBD
     [ComVisible(true)]
     public interface IKNmAntce
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string host, string port);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();
@@ -64,7 +64,7 @@ namespace KNmAntceBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             // ProgramLogin overwrites g_data_out and g_Txterror here. Callers' own out values are
             // not affected.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
@@ -72,8 +72,8 @@ namespace KNmAntceBD
         }
 
 
-        string g_valueA;
-        string g_valueB;
+        string g_host;
+        string g_port;
 
         /// <summary>
         /// Does nothing. Set_Appserver must be called before any other member. Until then com is
@@ -642,13 +642,13 @@ namespace KNmAntceBD
         /// rebuild the channel with the same values. Each call aborts the previous channel and
         /// replaces com with a channel that has a new session.
         /// </summary>
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = host;
+            g_port = port;
             if (com != null)
                 ((IClientChannel)com).Abort();
-            com = new ServiceWrapper<IKNmAntceWCF>(valueA, valueB).Channel;
+            com = new ServiceWrapper<IKNmAntceWCF>(host, port).Channel;
 
         }
 
