@@ -92,8 +92,7 @@ namespace KNmAntceBD
         {
             try
             {
-                object Result;
-                Result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                object Result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 // Null becomes DBNull.Value so the COM caller receives a Variant Null rather than
                 // Empty.
                 if (Result == null)
@@ -111,8 +110,7 @@ namespace KNmAntceBD
                 // raised inside a catch block, so the sibling catches do not handle it, and it
                 // reaches the caller unwrapped.
                 InicializaServer();
-                object Result;
-                Result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                object Result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 if (Result == null)
                     return DBNull.Value;
                 else
@@ -121,8 +119,7 @@ namespace KNmAntceBD
             catch (TimeoutException)
             {
                 InicializaServer();
-                object Result;
-                Result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                object Result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 if (Result == null)
                     return DBNull.Value;
                 else
@@ -158,8 +155,7 @@ namespace KNmAntceBD
 
             try
             {
-                object Result;
-                Result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref lparams, ref OwnerData);
+                object Result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref lparams, ref OwnerData);
                 // The caller's Params always comes back as "", whatever the service wrote into
                 // lparams.
                 Params = "";
@@ -172,16 +168,14 @@ namespace KNmAntceBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                object Result;
-                Result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref lparams, ref OwnerData);
+                object Result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref lparams, ref OwnerData);
                 Params = "";
                 return Result;
             }
             catch (TimeoutException)
             {
                 InicializaServer();
-                object Result;
-                Result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref lparams, ref OwnerData);
+                object Result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref lparams, ref OwnerData);
                 Params = "";
                 return Result;
 
@@ -214,10 +208,7 @@ namespace KNmAntceBD
 
             try
             {
-                object Result;
-                Result = com.AS_DataRequest(ProviderName, lparams);
-
-                return Result;
+                return com.AS_DataRequest(ProviderName, lparams);
             }
             catch (FaultException ex)
             {
@@ -226,9 +217,7 @@ namespace KNmAntceBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                object Result;
-                Result = com.AS_DataRequest(ProviderName, lparams);
-                return Result;
+                return com.AS_DataRequest(ProviderName, lparams);
             }
             catch (TimeoutException ex)
             {
@@ -247,9 +236,7 @@ namespace KNmAntceBD
         {
             try
             {
-                object Result;
-                Result = com.AS_GetProviderNames();
-                return Result;
+                return com.AS_GetProviderNames();
             }
             catch (FaultException ex)
             {
@@ -258,9 +245,7 @@ namespace KNmAntceBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                object Result;
-                Result = com.AS_GetProviderNames();
-                return Result;
+                return com.AS_GetProviderNames();
             }
             catch (TimeoutException ex)
             {
@@ -279,9 +264,7 @@ namespace KNmAntceBD
         {
             try
             {
-                object Result;
-                Result = com.AS_GetParams(ProviderName, ref OwnerData);
-                return Result;
+                return com.AS_GetParams(ProviderName, ref OwnerData);
             }
             catch (FaultException ex)
             {
@@ -290,9 +273,7 @@ namespace KNmAntceBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                object Result;
-                Result = com.AS_GetParams(ProviderName, ref OwnerData);
-                return Result;
+                return com.AS_GetParams(ProviderName, ref OwnerData);
             }
             catch (TimeoutException ex)
             {
@@ -310,9 +291,7 @@ namespace KNmAntceBD
         {
             try
             {
-                object Result;
-                Result = com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
-                return Result;
+                return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
             }
             catch (FaultException ex)
             {
@@ -321,9 +300,7 @@ namespace KNmAntceBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                object Result;
-                Result = com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
-                return Result;
+                return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
             }
             catch (TimeoutException ex)
             {
@@ -542,8 +519,7 @@ namespace KNmAntceBD
             try
             {
                 object[] p_indata = (object[])pDataIN;
-                int result = com.GenerarRMT(p_indata);
-                return result;
+                return com.GenerarRMT(p_indata);
             }
             catch (FaultException ex)
             {
